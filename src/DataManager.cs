@@ -105,6 +105,17 @@ public class DataManager : MonoBehaviour
 
         foreach (GameObject temp in GameManager.Instance.groundList)
         {
+            Crops crops = temp.transform.GetChild(0).GetChild(0).GetComponent<Crops>();
+            JsonData cropsList = new JsonData();
+            cropsList["id"] = temp.name;
+            cropsList["state"] = (int)crops.state;
+            cropsList["cropsName"] = temp.transform.GetChild(0).name;
+            cropsList["level"] = temp.transform.GetChild(0).GetComponent<CropsParent>().level;
+            cropsList["growthCycle"] = crops.growthCycle;
+            cropsList["outputValue"] = crops.outputValue;
+            cropsList["autoHarvestTimes"] = crops.autoHarvestTimes;
+            cropsList["upgradeNeedCoin"] = 0;
+            jd["cropsList"].Add(cropsList);
         }
 
         string str = jd.ToJson();

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using System;
+using UnityEngine.SceneManagement;
 
 public class InitScene : MonoBehaviour
 {
@@ -56,5 +57,6 @@ public class InitScene : MonoBehaviour
         umeng.GetComponent<UmengManager>().Init();
         unityAds.GetComponent<UnityAdsScripte>().Init();
         TapDB.onStart("YOUR_TAPDB_APP_ID", "Taptap", "",false);
+        SceneManager.LoadScene(1);
     }
 }

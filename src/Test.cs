@@ -14,7 +14,7 @@ public class Test : MonoBehaviour
     {
         for(int i = 0; i < GameManager.Instance.groundList.Length;i++)
         {
-            if(GameManager.Instance.groundList[i].GetComponent<Ground>().groundState==GroundState.Empty)
+            if(GameManager.Instance.groundList[i].GetComponent<Ground>().groundState==GroundState.EMPTY)
             {
                 foreach(Transform child in GameManager.Instance.groundList[i].transform.GetChild(0))
                 {
