@@ -22,7 +22,7 @@ public static class Host
         Engine.Quit();
     }
 
-    /// <summary>The object at a path from its root object, e.g. "UICanvas/BottomPanel/BtnKnife".</summary>
+    /// <summary>The active object at a path from its root object, e.g. "UICanvas/BottomPanel/BtnKnife".</summary>
     public static GameObject Find(string path)
     {
         string[] parts = path.Split(new[] { '/' }, 2);
@@ -30,7 +30,7 @@ public static class Host
             if (go.transform.parent == null && go.name == parts[0])
             {
                 Transform t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
-                if (t != null) return t.gameObject;
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
         return null;
     }

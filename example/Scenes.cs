@@ -253,7 +253,7 @@ public static class Scenes
         SpriteController sprite = go.AddComponent<SpriteController>();
         go.AddComponent<Button>().onClick.AddListener(sprite.OpenPanel);
         sprite.spriteName = spriteName;
-        Hidden(Label(go, "CountDown/Text", "", 0, -80).transform.parent.gameObject);
+        Hidden(Label(go, "CountDown/Text", "休息中", 0, -80).transform.parent.gameObject);
         Hidden(Picture(go, "Image", 0, 0, 40, 40).gameObject);
         sprite.lightImage = Picture(go, "Light");
         sprite.lightImage.color = new Color(1, 1, 1, 0);
