@@ -33,10 +33,8 @@ namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
-        public static bool isInitialized { get; private set; }
         public static void Initialize(string gameId, bool testMode)
         {
-            isInitialized = true;
             Debug.Log("[ads] video ads initialized " + gameId);
         }
     }

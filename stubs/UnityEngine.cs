@@ -51,7 +51,6 @@ namespace UnityEngine
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -128,7 +127,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -142,7 +140,6 @@ namespace UnityEngine
             MethodInfo m = Engine.FindMethod(GetType(), methodName);
             return Engine.StartCoroutine(this, methodName, (IEnumerator)m.Invoke(this, null));
         }
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, null, routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
     }
 
@@ -153,13 +150,12 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
+        public Transform parent { get { return parentValue; } }
         public Transform root { get { return parentValue == null ? this : parentValue.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 world = position;
@@ -284,13 +280,12 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return time; } }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Engine.errors++; Console.WriteLine("Error: " + message); }
+        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception e)
         {
             if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
@@ -424,8 +419,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout;
-        public static int width { get { return 1080; } }
-        public static int height { get { return 1920; } }
     }
 
     public enum KeyCode { None, Space, Escape }
@@ -505,7 +498,6 @@ namespace UnityEngine
         public AudioClip clip;
         [NonSerialized] public AudioClip lastPlayed;
         public void PlayOneShot(AudioClip c) { lastPlayed = c; }
-        public void Play() { lastPlayed = clip; }
     }
 
     /// <summary>A circle of radius (times the x scale) around the transform's position. The frame
