@@ -27,6 +27,7 @@ public class CSJManager : MonoBehaviour
     {
         PlayerPrefs.SetInt("todayWatchTimes", PlayerPrefs.GetInt("todayWatchTimes", 0) + 1);
         string scene = PlayerPrefs.GetString("scene", "");
+        UmengManager umengManager = GameObject.Find("UmengManager").GetComponent<UmengManager>();
         switch (scene)
         {
             case "knifewatch":
@@ -35,6 +36,7 @@ public class CSJManager : MonoBehaviour
             case "doublecoinscene":
                 TiaozhanCanvas tiaozhanCanvas = GameManager.Instance.tiaozhanCanvas.GetComponent<TiaozhanCanvas>();
                 tiaozhanCanvas.WatchVideoSuccess(tiaozhanCanvas.normalSuccessPanel.transform.Find("SuccessBg/BtnWatchVideo"));
+                umengManager.DoubleJiangliSuccess();
                 break;
             case "offline":
             case "moreoutput":
@@ -42,11 +44,17 @@ public class CSJManager : MonoBehaviour
                 PlayerPrefs.SetInt(scene + "locked", 1);
                 PlayerPrefs.SetInt(scene + "state", 1);
                 PlayerPrefs.SetInt(scene + "second", spriteWorkSeconds);
+                // 红、绿、黄三个小精灵
+                if (scene == "offline") umengManager.OfflineWatchVideoSuccess();
+                else if (scene == "moreoutput") umengManager.GreenSpriteSuccess();
+                else umengManager.YellowSpriteSuccess();
                 break;
             case "coin":
             case "profit":
                 PlayerPrefs.SetInt(scene + "state", 1);
                 PlayerPrefs.SetInt(scene + "second", buffSeconds);
+                if (scene == "coin") umengManager.BuffDoubleCoinSuccss();
+                else umengManager.BuffDoubleProfitSuccss();
                 break;
         }
         LoadRewardAd();

@@ -102,9 +102,15 @@ public class DataManager : MonoBehaviour
         jd["currLevelCoin"] = GameManager.Instance.currLevelCoin;
         jd["nextLevelNeedCoin"] = GameManager.Instance.nextLevelNeedCoin;
         jd["cropsList"] = new JsonData();
+        jd["cropsList"].SetJsonType(JsonType.Array);
 
         foreach (GameObject temp in GameManager.Instance.groundList)
         {
+            // 没种作物的地块（全部作物已解锁）不写入
+            if (temp.transform.childCount == 0)
+            {
+                continue;
+            }
             Crops crops = temp.transform.GetChild(0).GetChild(0).GetComponent<Crops>();
             JsonData cropsList = new JsonData();
             cropsList["id"] = temp.name;

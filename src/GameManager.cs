@@ -214,8 +214,8 @@ public class GameManager : MonoBehaviour
             targetRoot.transform.localScale = Vector3.zero;
             for (int i = 0; i < groundList.Length; i++)
             {
-                GameObject temp = Instantiate(cropsPrefabs[PlayerPrefs.GetInt("cropsType", 0)]);
-                temp.name = cropsPrefabs[PlayerPrefs.GetInt("cropsType", 0)].name;
+                GameObject temp = Instantiate(cropsPrefabs[Mathf.Clamp(PlayerPrefs.GetInt("cropsType", 0), 0, cropsPrefabs.Length - 1)]);
+                temp.name = cropsPrefabs[Mathf.Clamp(PlayerPrefs.GetInt("cropsType", 0), 0, cropsPrefabs.Length - 1)].name;
                 temp.transform.SetParent(groundList[i].transform, false);
                 temp.transform.localPosition = Vector3.zero;
                 temp.GetComponent<CropsParent>().level = PlayerPrefs.GetInt("cropLevel", 1);
@@ -234,8 +234,8 @@ public class GameManager : MonoBehaviour
             targetRoot.transform.localScale = Vector3.zero;
             for (int i = 0; i < groundList.Length; i++)
             {
-                GameObject temp = Instantiate(cropsPrefabs[PlayerPrefs.GetInt("cropsType", 0)]);
-                temp.name = cropsPrefabs[PlayerPrefs.GetInt("cropsType", 0)].name;
+                GameObject temp = Instantiate(cropsPrefabs[Mathf.Clamp(PlayerPrefs.GetInt("cropsType", 0), 0, cropsPrefabs.Length - 1)]);
+                temp.name = cropsPrefabs[Mathf.Clamp(PlayerPrefs.GetInt("cropsType", 0), 0, cropsPrefabs.Length - 1)].name;
                 temp.transform.SetParent(groundList[i].transform, false);
                 temp.transform.localPosition = Vector3.zero;
                 temp.GetComponent<CropsParent>().level = PlayerPrefs.GetInt("cropLevel", 1);

@@ -691,9 +691,9 @@ public class TiaozhanCanvas : MonoBehaviour
         PlayerPrefs.SetInt("moreoutputValue", 1);
         PlayerPrefs.SetInt("doubleoutputValue", 1);
 
-        // A crop prefab is spawned only to read its growthCycle, then destroyed. cropsType must
-        // stay within the range of cropsPrefabs.
-        GameObject g = Instantiate(GameManager.Instance.cropsPrefabs[PlayerPrefs.GetInt("cropsType")]);
+        // A crop prefab is spawned only to read its growthCycle, then destroyed. Clamped as Awake
+        // clamps bgList: once every crop is unlocked, cropsType equals the prefab count.
+        GameObject g = Instantiate(GameManager.Instance.cropsPrefabs[Mathf.Clamp(PlayerPrefs.GetInt("cropsType"), 0, GameManager.Instance.cropsPrefabs.Length - 1)]);
         PlayerPrefs.SetFloat("growthCycle", g.transform.GetChild(0).GetComponent<Crops>().growthCycle);
         Destroy(g);
     }

@@ -66,6 +66,20 @@ public class ChallengeTests
     }
 
     [Fact]
+    public void LevellingUpIntoTheLastCropUnlocksAllAndTheRewardChallengeStillRuns()
+    {
+        Play.Start("currCoin=4000 playerLevel=2 cropsType=1 cropLevel=5 growthCycle=1");
+        Play.Do("click UICanvas/BottomPanel/BtnTiaozhan", "wait 3.5", Play.SwipeRow, "wait 0.4");
+        Play.Do("click TiaozhanCanvas/SuccessPanel/SpriteBg/Toggles/ToggleOffline", "click TiaozhanCanvas/SuccessPanel/SpriteBg/BtnGo", "wait 0.6");
+        Assert.Equal(3, PlayerPrefs.GetInt("playerLevel"));
+        Assert.Equal("You've unlocked all the crops.", Play.Text("UICanvas/ComingSoonText"));
+
+        Play.Do("click UICanvas/BottomPanel/BtnJLTiaozhan", "wait 3.5", Play.SwipeRow);
+        Assert.Equal("Lv3", Play.Text("TiaozhanCanvas/TopPanel/TextCurrLv"));
+        Assert.Equal(300f, Play.Game.totalCoin);
+    }
+
+    [Fact]
     public void ALostRewardChallengeRecordsTheFailAndGoesBack()
     {
         Play.Start();

@@ -58,11 +58,13 @@ public class FarmTests
     }
 
     [Fact]
-    public void WithEveryCropUnlockedNothingIsPlanted()
+    public void WithEveryCropUnlockedNothingIsPlantedNorSaved()
     {
         Play.Start("cropsType=2");
         Assert.Equal("You've unlocked all the crops.", Play.Text("UICanvas/ComingSoonText"));
         foreach (GameObject ground in Play.Game.groundList) Assert.Equal(0, ground.transform.childCount);
+        Play.Do("send DataManager ReadData", "send DataManager WriteData");
+        Assert.Contains("\"cropsList\":[]", File.ReadAllText(Path.Combine(Application.dataPath, "Data", "gamedata.json")));
     }
 
     [Fact]

@@ -50,6 +50,7 @@ public class ShopTests
         Assert.Equal(1, PlayerPrefs.GetInt("moreoutputlocked"));
         Assert.Equal(1, PlayerPrefs.GetInt("moreoutputstate"));
         Assert.Matches("29:5[89]", Play.Text("UICanvas/SpriteMoreOutput/CountDown/Text"));
+        Assert.Contains("[analytics] event greenSprite/Watchsuccess", Play.Output);
         Play.Do("click UICanvas/SpriteMoreOutput", "wait 0.5");
         Assert.Equal("Sale price+6%", Play.Text("UICanvas/SpriteMoreOutputPanel/WorkBg/PriceText"));
         PlayerPrefs.SetInt("moreoutputsecond", 1);
@@ -65,6 +66,7 @@ public class ShopTests
         Play.Do("wait 2.1", "click UICanvas/BottomPanel/BuffProfit", "wait 1.5");
         Assert.Equal(1, PlayerPrefs.GetInt("profitstate"));
         Assert.Matches("00:09:5[89]", Play.Text("UICanvas/BottomPanel/BuffProfit/TextTime"));
+        Assert.Contains("[analytics] event buffDoubleProfit/Watchsuccss", Play.Output);
         PlayerPrefs.SetInt("profitsecond", 1);
         Play.Do("wait 1.2");
         Assert.Equal(0, PlayerPrefs.GetInt("profitstate"));
