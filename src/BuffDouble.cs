@@ -39,9 +39,9 @@ public class BuffDouble : MonoBehaviour
 				DateTime offlineTime1 = DateTimeUtil.GetTime(time);
 				DateTime now1 = DateTime.Now;
 				TimeSpan tsp1 = now1 - offlineTime1;
-				// Clearing needs both more seconds offline than remain and a later calendar day;
-				// otherwise the remainder is reduced, e.g. 600 left and 200 offline leaves 400.
-				if(tsp1.TotalSeconds> PlayerPrefs.GetInt(buffName + "second", 0) && now1.Date > offlineTime1.Date)
+				// Cleared once more seconds were offline than remain; otherwise the remainder is
+				// reduced, e.g. 600 left and 200 offline leaves 400.
+				if(tsp1.TotalSeconds> PlayerPrefs.GetInt(buffName + "second", 0))
 				{
 				flag = false;
 				PlayerPrefs.SetInt(buffName + "state", 0);

@@ -52,11 +52,9 @@ public class SpriteController : MonoBehaviour
                 DateTime prevTime = DateTimeUtil.GetTime(info);
                 DateTime currTime = DateTime.Now;                
                 TimeSpan ts = currTime - prevTime;
-                // Resets to resting only when the elapsed time is over the remaining seconds and
-                // the calendar date has also moved on. Otherwise the elapsed time is subtracted:
-                // 600 s left and 200 s elapsed stores 400. On the same date, 900 s elapsed stores
-                // -300.
-                if (ts.TotalSeconds > PlayerPrefs.GetInt(spriteName + "second", 0) && currTime.Date > prevTime.Date)
+                // Resets to resting when the elapsed time is over the remaining seconds. Otherwise
+                // the elapsed time is subtracted: 600 s left and 200 s elapsed stores 400.
+                if (ts.TotalSeconds > PlayerPrefs.GetInt(spriteName + "second", 0))
                 {
                     flag = false;
                     PlayerPrefs.SetInt(spriteName + "state", 0);

@@ -40,7 +40,8 @@ public class OfflineTests
         Assert.Matches("06:(39|38)", Play.Text("UICanvas/SpriteMoreOutput/CountDown/Text"));
         Assert.Matches("00:06:(39|38)", Play.Text("UICanvas/BottomPanel/BuffCoin/TextTime"));
 
-        Play.Start("offline=" + Play.Stamp(86400) + " moreoutputlocked=1 moreoutputstate=1 moreoutputsecond=600 coinstate=1 coinsecond=600");
+        // Run out, on the same day too: resting, not left working with negative seconds
+        Play.Start("offline=" + Play.Stamp(700) + " moreoutputlocked=1 moreoutputstate=1 moreoutputsecond=600 coinstate=1 coinsecond=600");
         Assert.Equal(0, PlayerPrefs.GetInt("moreoutputstate"));
         Assert.Equal(0, PlayerPrefs.GetInt("coinstate"));
     }
