@@ -377,9 +377,9 @@ public class GameManager : MonoBehaviour
                     // The upper bound is half of changeValue*80, so for a non-negative changeValue
                     // the result is changeValue*40. For example, 763.2 becomes 30528.
                     offlineTotalCoin = Mathf.Clamp(changeValue * 80, 0, changeValue * 80 * 0.5f);
-                    // Only the in-memory total changes here; this method writes nothing to
-                    // PlayerPrefs.
+                    // Saved at once, as a harvest saves it, so quitting before the next harvest keeps it.
                     totalCoin += offlineTotalCoin;
+                    PlayerPrefs.SetFloat("totalCoin", totalCoin);
 
                     uiCanvas.GetComponent<UICanvas>().offLineText.text = Util.Decimal2String((decimal)(offlineTotalCoin));
                     uiCanvas.GetComponent<UICanvas>().ShowOffline();
@@ -395,7 +395,8 @@ public class GameManager : MonoBehaviour
         knife.GetComponent<Image>().sprite = knifeSpriteList[PlayerPrefs.GetInt("currKnifeIndex", 0)];
     }
     /// <summary>
-    /// The exit time is saved on quit and on focus loss; regaining focus reruns the offline check.
+    /// The exit time is saved on quit and on focus loss; regaining focus reruns the offline check
+    /// for a moment saved since the last check, in normal mode on a farm with crops, as in Start.
     /// </summary>
     void OnApplicationQuit()
     {
@@ -409,7 +410,7 @@ public class GameManager : MonoBehaviour
             string timeStamp = DateTimeUtil.GetTimeStamp();
             PlayerPrefs.SetString("offline", timeStamp);
         }
-        else
+        else if (PlayerPrefs.GetString("offline", "") != offlineStr && PlayerPrefs.GetInt("isTiaozhan", 0) == 0 && PlayerPrefs.GetInt("isNormalTiaozhan", 0) == 0 && PlayerPrefs.GetInt("cropsType", 0) != cropsPrefabs.Length)
         {
             OfflineCtl();
         }

@@ -60,10 +60,11 @@ public class FarmTests
     [Fact]
     public void WithEveryCropUnlockedNothingIsPlantedNorSaved()
     {
-        Play.Start("cropsType=2");
+        Play.Start("cropsType=2 offline=" + Play.Stamp(86400));
         Assert.Equal("You've unlocked all the crops.", Play.Text("UICanvas/ComingSoonText"));
         foreach (GameObject ground in Play.Game.groundList) Assert.Equal(0, ground.transform.childCount);
-        Play.Do("send DataManager ReadData", "send DataManager WriteData");
+        Play.Do("focus on", "send DataManager ReadData", "send DataManager WriteData");
+        Assert.DoesNotContain("Exception", Play.Output);
         Assert.Contains("\"cropsList\":[]", File.ReadAllText(Path.Combine(Application.dataPath, "Data", "gamedata.json")));
     }
 

@@ -13,6 +13,10 @@ public class OfflineTests
         Assert.Equal(Util.Decimal2String(1696000m), Play.Text("UICanvas/OfflinePanel/OfflineBg/TextCoin"));
         Assert.Equal("1.69M", Play.Text("UICanvas/TopPanel/TextCoin"));
         Assert.Contains("[analytics] event offline/GetCoin", Play.Output);
+        Assert.Equal(1696000f, PlayerPrefs.GetFloat("totalCoin"), 0);
+        // Focus regained with the same saved moment pays nothing more
+        Play.Do("focus on");
+        Assert.Equal(1696000f, Play.Game.totalCoin, 0);
         Play.Do("click UICanvas/OfflinePanel/OfflineBg/BtnClose", "wait 0.6");
         Assert.False(Play.Active("UICanvas/OfflinePanel"));
 
