@@ -568,7 +568,11 @@ public class TiaozhanCanvas : MonoBehaviour
         PlayerPrefs.SetInt("isTiaozhan", 0);
         PlayerPrefs.SetInt("isNormalTiaozhan", 0);
         PlayerPrefs.SetInt("tzfail", 0);
-        // The coin payout runs at once on click, before the button animation finishes.
+        // As in GotoStartScene, the main scene counts offline time from this moment.
+        PlayerPrefs.SetString("offline", DateTimeUtil.GetTimeStamp());
+        // The coin payout runs at once on click, before the button animation finishes, so the
+        // button stays off until the scene reloads.
+        t.GetComponent<Button>().interactable = false;
         OneTimeJL();
         var s = DOTween.Sequence();
         s.Append(t.DOScale(1.1f, 0.2f).SetEase(Ease.Linear).SetLoops(2, LoopType.Yoyo));
@@ -583,10 +587,13 @@ public class TiaozhanCanvas : MonoBehaviour
     public void WatchVideo(Transform t)
     {
         SoundManager.Instance.PlaySound(ButtonSound, null);
+        // Off until the press animation ends, so quick taps show one video, not one each.
+        t.GetComponent<Button>().interactable = false;
         var s = DOTween.Sequence();
         s.Append(t.DOScale(1.1f, 0.2f).SetEase(Ease.Linear).SetLoops(2, LoopType.Yoyo));
         s.AppendCallback(() =>
         {
+            t.GetComponent<Button>().interactable = true;
             // With ads removed, no video is shown and the triple reward becomes the confirm button
             // at once. The displayed value must match DoubleJL.
             if (PlayerPrefs.GetInt("removeads", 0) == 1)
@@ -634,6 +641,8 @@ public class TiaozhanCanvas : MonoBehaviour
         PlayerPrefs.SetInt("isTiaozhan", 0);
         PlayerPrefs.SetInt("isNormalTiaozhan", 0);
         PlayerPrefs.SetInt("tzfail", 0);
+        PlayerPrefs.SetString("offline", DateTimeUtil.GetTimeStamp());
+        t.GetComponent<Button>().interactable = false;
         // Despite the name, this pays totalCoin / 2 * 3, which is 1.5 times totalCoin, three times
         // the one-time reward.
         DoubleJL();
@@ -649,6 +658,7 @@ public class TiaozhanCanvas : MonoBehaviour
         PlayerPrefs.SetInt("isTiaozhan", 0);
         PlayerPrefs.SetInt("isNormalTiaozhan", 0);
         PlayerPrefs.SetInt("tzfail", 1);
+        PlayerPrefs.SetString("offline", DateTimeUtil.GetTimeStamp());
         var s = DOTween.Sequence();
         s.Append(t.DOScale(1.1f, 0.2f).SetEase(Ease.Linear).SetLoops(2, LoopType.Yoyo));
         s.AppendCallback(() => { SceneManager.LoadScene(1); });

@@ -40,7 +40,8 @@ public class ChallengeTests
         Assert.Equal(1000 + round / 2, PlayerPrefs.GetFloat("totalCoin"), 1);
         Assert.Equal(1, PlayerPrefs.GetInt("jltzTimes"));
         Assert.True(Play.Active("UICanvas"));
-        Assert.Equal("2/3", Play.Text("UICanvas/BottomPanel/BtnJLTiaozhan/Text"));
+        // The first win grants one attempt; the reload is no new launch
+        Assert.Equal("1/3", Play.Text("UICanvas/BottomPanel/BtnJLTiaozhan/Text"));
     }
 
     [Fact]
@@ -82,12 +83,15 @@ public class ChallengeTests
     [Fact]
     public void ALostRewardChallengeRecordsTheFailAndGoesBack()
     {
-        Play.Start();
+        Play.Start("offline=" + Play.Stamp(86400));
         Play.Do("click UICanvas/BottomPanel/BtnJLTiaozhan", "wait 19");
         Assert.True(Play.Active("TiaozhanCanvas/NormalFailPanel"));
         Play.Do("click TiaozhanCanvas/NormalFailPanel/FailBg/BtnGo", "wait 0.5");
         Assert.Equal(1, PlayerPrefs.GetInt("tzfail"));
         Assert.True(Play.Active("UICanvas"));
+        // Back on the farm, the day's reset and the offline pay are not done again
+        Assert.Equal("0/3", Play.Text("UICanvas/BottomPanel/BtnJLTiaozhan/Text"));
+        Assert.False(Play.Active("UICanvas/OfflinePanel"));
     }
 
     [Fact]
