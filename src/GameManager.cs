@@ -354,7 +354,7 @@ public class GameManager : MonoBehaviour
         // An empty value means no exit time was recorded, so nothing is credited.
         if (offlineStr != "")
         {
-            if (DateTime.UtcNow.Date > DateTimeUtil.GetTime(offlineStr).Date)
+            if (DateTime.Now.Date > DateTimeUtil.GetTime(offlineStr).Date)
             {
                 System.DateTime offlineTime = DateTimeUtil.GetTime(offlineStr);
                 System.DateTime currTime = System.DateTime.Now;

@@ -54,7 +54,7 @@ public class JLTiaozhanBtn : MonoBehaviour
         }
 
         //登陆领取挑战次数
-        Observable.EveryUpdate().First(_ => ((dstTime.Date < System.DateTime.UtcNow.Date) && (PlayerPrefs.GetInt("loginGet", 0) == 0))).Subscribe(
+        Observable.EveryUpdate().First(_ => ((dstTime.Date < System.DateTime.Now.Date) && (PlayerPrefs.GetInt("loginGet", 0) == 0))).Subscribe(
           _ =>
           {
               PlayerPrefs.SetInt("loginGet", 1);

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,27 @@ public class ChallengeTests
         Assert.True(Play.Active("TiaozhanCanvas"));
         Assert.False(Play.Active("UICanvas"));
         Assert.Equal(Vector3.zero.x, Play.Game.targetRoot.transform.localScale.x);
+    }
+
+    [Fact]
+    public void ADayLaterTheLoginGrantsAnAttemptAndTheOfflinePayByTheLocalDate()
+    {
+        // 14 hours ahead of UTC: once UTC is past 10:00, the local date is already UTC's next day.
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT-14");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            Play.Start("offline=" + Play.Stamp(86400) + " tzTimes=0 loginGet=1");
+            Play.Do("wait 0.1");
+            Assert.Equal("1/3", Play.Text("UICanvas/BottomPanel/BtnJLTiaozhan/Text"));
+            Assert.True(Play.Active("UICanvas/OfflinePanel"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 
     [Fact]
