@@ -26,11 +26,11 @@ public class DataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads the save into the UI if the file exists; otherwise it may create a default file.
+    /// Loads the save into the UI if the file exists; otherwise it creates a default file.
     /// </summary>
     public void ReadData()
     {
-        string fileName = Application.dataPath + "/Data/gamedata.json";
+        string fileName = Application.persistentDataPath + "/Data/gamedata.json";
 
         // 判断文件是否存在
         if (File.Exists(fileName))
@@ -57,36 +57,35 @@ public class DataManager : MonoBehaviour
         else
         {
             //文件不存在，创建文件
-            if (!Directory.Exists(Application.dataPath + "/Data"))
+            if (!Directory.Exists(Application.persistentDataPath + "/Data"))
             {
-                // The default save is written only when the Data folder itself is missing.
-                Directory.CreateDirectory(Application.dataPath + "/Data");
-                JsonData jd = new JsonData();
-                jd["playerLevel"] = 1;
-                jd["totalCoin"] = 0;
-                jd["currLevelCoin"] = 0;
-                jd["nextLevelNeedCoin"] = 0;
-                jd["cropsList"] = new JsonData();
-                // One zeroed crop entry per plot, so the array length matches groundList.
-                foreach (GameObject temp in GameManager.Instance.groundList)
-                {
-                    JsonData cropsList = new JsonData();
-                    cropsList["id"] = "fadfadsfadsfasdf";
-                    cropsList["state"] = 0;
-                    cropsList["cropsName"] = "";
-                    cropsList["level"] = 0;
-                    cropsList["growthCycle"] = 0;
-                    cropsList["outputValue"] = 0;
-                    cropsList["autoHarvestTimes"] = 0;
-                    cropsList["upgradeNeedCoin"] = 0;
-                    jd["cropsList"].Add(cropsList);
-                }
-
-                string str = jd.ToJson();
-                StreamWriter streamWriter = new StreamWriter(Application.dataPath + "/Data/gamedata.json");
-                streamWriter.Write(str);
-                streamWriter.Close();
+                Directory.CreateDirectory(Application.persistentDataPath + "/Data");
             }
+            JsonData jd = new JsonData();
+            jd["playerLevel"] = 1;
+            jd["totalCoin"] = 0;
+            jd["currLevelCoin"] = 0;
+            jd["nextLevelNeedCoin"] = 0;
+            jd["cropsList"] = new JsonData();
+            // One zeroed crop entry per plot, so the array length matches groundList.
+            foreach (GameObject temp in GameManager.Instance.groundList)
+            {
+                JsonData cropsList = new JsonData();
+                cropsList["id"] = "fadfadsfadsfasdf";
+                cropsList["state"] = 0;
+                cropsList["cropsName"] = "";
+                cropsList["level"] = 0;
+                cropsList["growthCycle"] = 0;
+                cropsList["outputValue"] = 0;
+                cropsList["autoHarvestTimes"] = 0;
+                cropsList["upgradeNeedCoin"] = 0;
+                jd["cropsList"].Add(cropsList);
+            }
+
+            string str = jd.ToJson();
+            StreamWriter streamWriter = new StreamWriter(Application.persistentDataPath + "/Data/gamedata.json");
+            streamWriter.Write(str);
+            streamWriter.Close();
 
         }
     }
@@ -125,7 +124,8 @@ public class DataManager : MonoBehaviour
         }
 
         string str = jd.ToJson();
-        StreamWriter streamWriter = new StreamWriter(Application.dataPath + "/Data/gamedata.json");
+        Directory.CreateDirectory(Application.persistentDataPath + "/Data");
+        StreamWriter streamWriter = new StreamWriter(Application.persistentDataPath + "/Data/gamedata.json");
         streamWriter.Write(str);
         streamWriter.Close();
     }

@@ -398,6 +398,8 @@ namespace UnityEngine
             return string.IsNullOrEmpty(v) ? fallback : v;
         }
         public static string dataPath { get { return Path.GetFullPath(Setting("FARM_DATA", "farmdata")); } }
+        /// <summary>The writable folder for saves; here the same data folder.</summary>
+        public static string persistentDataPath { get { return dataPath; } }
         public static int targetFrameRate = -1;
         public static NetworkReachability internetReachability
         {
