@@ -12,6 +12,8 @@ public static class Host
     public static void Main()
     {
         Scenes.Start();
+        // The loading scene opens the farm at the end of the first frame; the farm starts in the second.
+        Engine.Frame();
         Engine.Frame();
         string line;
         while ((line = Console.ReadLine()) != null)
