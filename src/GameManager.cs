@@ -183,7 +183,7 @@ public class GameManager : MonoBehaviour
 
             // The hint shows once while "first" is 0: after Time.time passes 8, and it hides once
             // Time.time passes 16.
-            Observable.First<long>(Observable.EveryUpdate(), _ => Time.time > 8 && PlayerPrefs.GetInt("first", 0) == 0)
+            Observable.EveryUpdate().First(_ => Time.time > 8 && PlayerPrefs.GetInt("first", 0) == 0)
             .Subscribe(_ =>
             {
                 PlayerPrefs.SetInt("first", 1);
@@ -198,7 +198,7 @@ public class GameManager : MonoBehaviour
                 Color32 color = comingSoonText.color;
                 color.a = 255;
                 comingSoonText.DOColor(color, 0.2f);
-                Observable.First<long>(Observable.EveryUpdate(), x => Time.time > 16)
+                Observable.EveryUpdate().First(x => Time.time > 16)
                 .Subscribe(i =>
                 {
                     comingSoonText.gameObject.SetActive(false);
@@ -261,7 +261,7 @@ public class GameManager : MonoBehaviour
 
 
         // Reward ad loading waits until Time.time passes 2.
-        Observable.First<long>(Observable.EveryUpdate(), _ => Time.time > 2).Subscribe(_ =>
+        Observable.EveryUpdate().First(_ => Time.time > 2).Subscribe(_ =>
         {
             csj.GetComponent<CSJManager>().LoadRewardAd();
         }).AddTo(this);
@@ -269,7 +269,7 @@ public class GameManager : MonoBehaviour
 
 
 
-        Observable.Where<long>(Observable.EveryUpdate(), _ => (Input.GetMouseButtonDown(0) || (Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Began)))
+        Observable.EveryUpdate().Where(_ => (Input.GetMouseButtonDown(0) || (Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Began)))
             .Subscribe(_ => {
                 PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
                 pointerEventData.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
@@ -292,7 +292,7 @@ public class GameManager : MonoBehaviour
 
         // While a single touch moves over layer 8, the knife follows it; a layer 5 hit earlier in
         // the list stops this first.
-        Observable.Where<long>(Observable.EveryUpdate(), _ => Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Moved)
+        Observable.EveryUpdate().Where(_ => Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Moved)
            .Subscribe(_ =>
            {
                PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
@@ -325,7 +325,7 @@ public class GameManager : MonoBehaviour
                }
            }).AddTo(this);
 
-        Observable.Where<long>(Observable.EveryUpdate(), _ => Input.GetMouseButtonUp(0) || (Input.touchCount == 1 && (Input.touches[0].phase == TouchPhase.Ended || Input.touches[0].phase == TouchPhase.Canceled)))
+        Observable.EveryUpdate().Where(_ => Input.GetMouseButtonUp(0) || (Input.touchCount == 1 && (Input.touches[0].phase == TouchPhase.Ended || Input.touches[0].phase == TouchPhase.Canceled)))
             .Subscribe(_ =>
             {
                 // The knife is hidden on every release, before any raycast.

@@ -121,8 +121,8 @@ public class TiaozhanCanvas : MonoBehaviour
 
         // Observable.First completes after the first press, so the tip hides once per screen.
         // Moving it into the loop would hide it on every touch.
-        Observable
-            .First(Observable.EveryUpdate(), _ => Input.GetMouseButtonDown(0) || Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Began)
+        Observable.EveryUpdate()
+            .First(_ => Input.GetMouseButtonDown(0) || Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Began)
             .Subscribe(_ =>
             {
                 var pointerData = new PointerEventData(EventSystem.current)
