@@ -92,14 +92,12 @@ public class GameManager : MonoBehaviour
         print("OnNativeEvent: " + msg);
     }
     /// <summary>
-    /// Returns milliseconds since 1970-01-01 in local time. A tick is 100 ns, so dividing by 10000
-    /// gives ms.
+    /// Returns milliseconds since 1970-01-01 in local time.
     /// </summary>
     public long ConvertDateTimeToInt(System.DateTime time)
     {
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0, 0));
-        long t = (time.Ticks - startTime.Ticks) / 10000;
-        return t;
+        return (time.Ticks - startTime.Ticks) / TimeSpan.TicksPerMillisecond;
     }
     public System.DateTime ConvertStringToDateTime(string timeStamp)
     {
@@ -117,8 +115,7 @@ public class GameManager : MonoBehaviour
         // These lines run before the singleton check, so a duplicate still sets the knife and
         // screen settings before it is destroyed.
         InitKnife();
-        // -1 is SleepTimeout.NeverSleep, which keeps the screen awake.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.targetFrameRate = 60;
 
         knife.transform.position = new Vector3(1f, 2, 0);

@@ -422,6 +422,11 @@ namespace UnityEngine
         public static int sleepTimeout;
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public enum KeyCode { None, Space, Escape }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
