@@ -115,12 +115,10 @@ public class BuffDouble : MonoBehaviour
 		
 		while (flag)
 		{
-			string _time = "";
 			timer = PlayerPrefs.GetInt(buffName + "second", 0);
 			timer -= 1;
-			_time = DateTimeUtil.ParseTimeSeconds(PlayerPrefs.GetInt(buffName + "second", 0), 0);
 
-			textTime.text = _time;
+			textTime.text = DateTimeUtil.ParseTimeSeconds(PlayerPrefs.GetInt(buffName + "second", 0), 0);
 
 			if (timer <= 0)
 			{

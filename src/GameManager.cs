@@ -397,15 +397,13 @@ public class GameManager : MonoBehaviour
     /// </summary>
     void OnApplicationQuit()
     {
-        string timeStamp = DateTimeUtil.GetTimeStamp();
-        PlayerPrefs.SetString("offline", timeStamp);
+        PlayerPrefs.SetString("offline", DateTimeUtil.GetTimeStamp());
     }
     void OnApplicationFocus(bool focus)
     {
         if (focus == false)
         {
-            string timeStamp = DateTimeUtil.GetTimeStamp();
-            PlayerPrefs.SetString("offline", timeStamp);
+            PlayerPrefs.SetString("offline", DateTimeUtil.GetTimeStamp());
         }
         else if (PlayerPrefs.GetString("offline", "") != offlineStr && PlayerPrefs.GetInt("isTiaozhan", 0) == 0 && PlayerPrefs.GetInt("isNormalTiaozhan", 0) == 0 && PlayerPrefs.GetInt("cropsType", 0) != cropsPrefabs.Length)
         {

@@ -102,11 +102,7 @@ public class KnifeItem : MonoBehaviour
         Observable.EveryUpdate().Where(_ => (getType == global::GetType.JLTZ)).Subscribe(
           _ =>
           {
-              // The 'n' marks a line break and is swapped for a newline below; any other 'n' added
-              // to this text would also become a break.
-              string s = PlayerPrefs.GetInt("jltzTimes", 0) + "/" + "10n奖励挑战成功";
-              s = s.Replace('n', '\n');
-              text.text = s;
+              text.text = PlayerPrefs.GetInt("jltzTimes", 0) + "/" + "10\n奖励挑战成功";
           }
            ).AddTo(this);
 

@@ -135,17 +135,14 @@ public class SpriteController : MonoBehaviour
         spriteObj.SetActive(true);
         // A stored value of 0 or less skips the loop, but spriteObj is still shown.
         int t = PlayerPrefs.GetInt(spriteName + "second", 0);
-        bool flag = t > 0 ? true : false;
+        bool flag = t > 0;
         while (flag)
         {
-            string result = "";
             t = PlayerPrefs.GetInt(spriteName + "second", 0);
             t-=1;
             // Formats the value from before the decrement, so N seconds display N down to 0.
             // Substring(3) drops the first three characters of the formatted text.
-            result = DateTimeUtil.ParseTimeSeconds(PlayerPrefs.GetInt(spriteName + "second", 0), 0);
-            result=result.Substring(3);
-            transform.Find("CountDown/Text").GetComponent<Text>().text = result;
+            transform.Find("CountDown/Text").GetComponent<Text>().text = DateTimeUtil.ParseTimeSeconds(PlayerPrefs.GetInt(spriteName + "second", 0), 0).Substring(3);
             if (t < 0)
             {
                 PlayerPrefs.SetInt(spriteName + "second", 0);
@@ -167,13 +164,11 @@ public class SpriteController : MonoBehaviour
     IEnumerator TimePickCountDown()
     {
         int t = PlayerPrefs.GetInt(spriteName + "second", 0);
-        bool flag = t > 0 ? true : false;
+        bool flag = t > 0;
         while (flag)
         {
-            string result = "";
             t = PlayerPrefs.GetInt(spriteName + "second", 0);
-            result = DateTimeUtil.ParseTimeSeconds(PlayerPrefs.GetInt(spriteName + "second", 0), 0);
-            countDownText.text = result;
+            countDownText.text = DateTimeUtil.ParseTimeSeconds(PlayerPrefs.GetInt(spriteName + "second", 0), 0);
             if (t < 0)
             {
                 PlayerPrefs.SetInt(spriteName + "second", 0);

@@ -541,9 +541,8 @@ public class TiaozhanCanvas : MonoBehaviour
         PlayerPrefs.SetInt("isTiaozhan", 0);
         PlayerPrefs.SetInt("isNormalTiaozhan", 0);
 
-        var timestamp = DateTimeUtil.GetTimeStamp();
         // Storing the leave time here makes the main scene count offline time from this moment.
-        PlayerPrefs.SetString("offline", timestamp);
+        PlayerPrefs.SetString("offline", DateTimeUtil.GetTimeStamp());
 
         // Only a won advanced challenge advances the level. Any other exit through this method
         // records tzfail = 1.
@@ -668,14 +667,14 @@ public class TiaozhanCanvas : MonoBehaviour
     {
         // Coins are read and written as a float, so very large totals lose precision.
         float oldCoin = PlayerPrefs.GetFloat("totalCoin");
-        oldCoin += (float) (GameManager.Instance.totalCoin / 2 * 3);
+        oldCoin += GameManager.Instance.totalCoin / 2 * 3;
         PlayerPrefs.SetFloat("totalCoin", oldCoin);
     }
 
     public void OneTimeJL()
     {
         float oldCoin = PlayerPrefs.GetFloat("totalCoin");
-        oldCoin += (float) (GameManager.Instance.totalCoin / 2);
+        oldCoin += GameManager.Instance.totalCoin / 2;
         PlayerPrefs.SetFloat("totalCoin", oldCoin);
     }
 
