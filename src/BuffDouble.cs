@@ -36,12 +36,12 @@ public class BuffDouble : MonoBehaviour
 		{
 			string time = PlayerPrefs.GetString("offline", "");
 			if(time != ""){
-				DateTime offlineTime1 = DateTimeUtil.GetTime(time);
-				DateTime now1 = DateTime.Now;
-				TimeSpan tsp1 = now1 - offlineTime1;
+				DateTime offlineTime = DateTimeUtil.GetTime(time);
+				DateTime now = DateTime.Now;
+				TimeSpan offlineSpan = now - offlineTime;
 				// Cleared once more seconds were offline than remain; otherwise the remainder is
 				// reduced, e.g. 600 left and 200 offline leaves 400.
-				if(tsp1.TotalSeconds> PlayerPrefs.GetInt(buffName + "second", 0))
+				if(offlineSpan.TotalSeconds> PlayerPrefs.GetInt(buffName + "second", 0))
 				{
 				flag = false;
 				PlayerPrefs.SetInt(buffName + "state", 0);
@@ -51,7 +51,7 @@ public class BuffDouble : MonoBehaviour
 				else
 				{
 					flag = true;
-					PlayerPrefs.SetInt(buffName + "second", (int)(PlayerPrefs.GetInt(buffName + "second", 0) - tsp1.TotalSeconds));			
+					PlayerPrefs.SetInt(buffName + "second", (int)(PlayerPrefs.GetInt(buffName + "second", 0) - offlineSpan.TotalSeconds));			
 				}
 			}
 				

@@ -362,15 +362,15 @@ public class GameManager : MonoBehaviour
                     // Bonus rate: sensibility 1 gives 0.06 and each further level adds 0.08, so
                     // level 3 gives 0.22.
                     float coinJump = (6 + (PlayerPrefs.GetInt("offlinesensibility", 1) - 1) * 8) / 100.0f;
-                    float s_growthCycle = groundList[0].transform.GetChild(0).GetChild(0).GetComponent<Crops>().growthCycle;
-                    float s_autoHarvestTimes = groundList[0].transform.GetChild(0).GetChild(0).GetComponent<Crops>().autoHarvestTimes;
-                    float s_outputValue = groundList[0].transform.GetChild(0).GetChild(0).GetComponent<Crops>().outputValue;
+                    float growthCycle = groundList[0].transform.GetChild(0).GetChild(0).GetComponent<Crops>().growthCycle;
+                    float autoHarvestTimes = groundList[0].transform.GetChild(0).GetChild(0).GetComponent<Crops>().autoHarvestTimes;
+                    float outputValue = groundList[0].transform.GetChild(0).GetChild(0).GetComponent<Crops>().outputValue;
                     // One output period is growthCycle plus autoHarvestTimes, read from the first
                     // plot's crop.
-                    float s_currOutputTime = s_growthCycle + s_autoHarvestTimes;
+                    float outputTime = growthCycle + autoHarvestTimes;
                     // Whole periods are capped at 5000. Example: 3600 s at period 10 gives 360
                     // periods; with output 2 and rate 0.06, that is 763.2.
-                    float changeValue = Mathf.Clamp((int)(time.TotalSeconds / s_currOutputTime), 0, 5000) * s_outputValue * (1 + coinJump);
+                    float changeValue = Mathf.Clamp((int)(time.TotalSeconds / outputTime), 0, 5000) * outputValue * (1 + coinJump);
                     // The upper bound is half of changeValue*80, so for a non-negative changeValue
                     // the result is changeValue*40. For example, 763.2 becomes 30528.
                     offlineTotalCoin = Mathf.Clamp(changeValue * 80, 0, changeValue * 80 * 0.5f);

@@ -134,16 +134,16 @@ public class SpriteController : MonoBehaviour
     {
         spriteObj.SetActive(true);
         // A stored value of 0 or less skips the loop, but spriteObj is still shown.
-        int t = PlayerPrefs.GetInt(spriteName + "second", 0);
-        bool flag = t > 0;
+        int timer = PlayerPrefs.GetInt(spriteName + "second", 0);
+        bool flag = timer > 0;
         while (flag)
         {
-            t = PlayerPrefs.GetInt(spriteName + "second", 0);
-            t-=1;
+            timer = PlayerPrefs.GetInt(spriteName + "second", 0);
+            timer-=1;
             // Formats the value from before the decrement, so N seconds display N down to 0.
             // Substring(3) drops the first three characters of the formatted text.
             transform.Find("CountDown/Text").GetComponent<Text>().text = DateTimeUtil.ParseTimeSeconds(PlayerPrefs.GetInt(spriteName + "second", 0), 0).Substring(3);
-            if (t < 0)
+            if (timer < 0)
             {
                 PlayerPrefs.SetInt(spriteName + "second", 0);
                 transform.Find("CountDown/Text").GetComponent<Text>().text = "休息中";
@@ -153,7 +153,7 @@ public class SpriteController : MonoBehaviour
                 spriteObj.SetActive(false);
                 StopCoroutine("CountDown");
             }
-            PlayerPrefs.SetInt(spriteName + "second", t);
+            PlayerPrefs.SetInt(spriteName + "second", timer);
             yield return new WaitForSecondsRealtime(1);
         }
     }
@@ -163,13 +163,13 @@ public class SpriteController : MonoBehaviour
     /// </summary>
     IEnumerator TimePickCountDown()
     {
-        int t = PlayerPrefs.GetInt(spriteName + "second", 0);
-        bool flag = t > 0;
+        int timer = PlayerPrefs.GetInt(spriteName + "second", 0);
+        bool flag = timer > 0;
         while (flag)
         {
-            t = PlayerPrefs.GetInt(spriteName + "second", 0);
+            timer = PlayerPrefs.GetInt(spriteName + "second", 0);
             countDownText.text = DateTimeUtil.ParseTimeSeconds(PlayerPrefs.GetInt(spriteName + "second", 0), 0);
-            if (t < 0)
+            if (timer < 0)
             {
                 PlayerPrefs.SetInt(spriteName + "second", 0);
                 countDownText.text = "00:00:00";
@@ -177,7 +177,7 @@ public class SpriteController : MonoBehaviour
                 spriteObj.SetActive(false);
                 StopCoroutine("TimePickCountDown");
             }
-            PlayerPrefs.SetInt(spriteName + "second", t);
+            PlayerPrefs.SetInt(spriteName + "second", timer);
             yield return new WaitForSecondsRealtime(1);
         }
     }

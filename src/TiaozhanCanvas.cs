@@ -594,7 +594,7 @@ public class TiaozhanCanvas : MonoBehaviour
         {
             t.GetComponent<Button>().interactable = true;
             // With ads removed, no video is shown and the triple reward becomes the confirm button
-            // at once. The displayed value must match DoubleJL.
+            // at once. The displayed value must match TripleJL.
             if (PlayerPrefs.GetInt("removeads", 0) == 1)
             {
                 normalSuccessPanel.transform.Find("SuccessBg/BtnWatchVideo").gameObject.SetActive(false);
@@ -642,9 +642,8 @@ public class TiaozhanCanvas : MonoBehaviour
         PlayerPrefs.SetInt("tzfail", 0);
         PlayerPrefs.SetString("offline", DateTimeUtil.GetTimeStamp());
         t.GetComponent<Button>().interactable = false;
-        // Despite the name, this pays totalCoin / 2 * 3, which is 1.5 times totalCoin, three times
-        // the one-time reward.
-        DoubleJL();
+        // Pays totalCoin / 2 * 3, which is 1.5 times totalCoin, three times the one-time reward.
+        TripleJL();
         var s = DOTween.Sequence();
         s.Append(t.DOScale(1.1f, 0.2f).SetEase(Ease.Linear).SetLoops(2, LoopType.Yoyo));
         s.AppendCallback(() => { SceneManager.LoadScene(1); });
@@ -663,7 +662,7 @@ public class TiaozhanCanvas : MonoBehaviour
         s.AppendCallback(() => { SceneManager.LoadScene(1); });
     }
 
-    public void DoubleJL()
+    public void TripleJL()
     {
         // Coins are read and written as a float, so very large totals lose precision.
         float oldCoin = PlayerPrefs.GetFloat("totalCoin");
