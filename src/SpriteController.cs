@@ -270,7 +270,7 @@ public class SpriteController : MonoBehaviour
                 if (spriteName == "offline")
                 {
                     // Bonus = 6 + (level − 1) × 8, with level defaulting to 1: level 1 gives 6%,
-                    // level 3 gives 30%.
+                    // level 3 gives 22%.
                     workbg.Find("PriceText").GetComponent<Text>().text = "离线收益+" + (6 + (PlayerPrefs.GetInt(spriteName + "sensibility", 1) - 1) * 8) + "%";
                     if (!Util.SystemLanguage())
                     {
